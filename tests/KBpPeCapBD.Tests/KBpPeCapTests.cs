@@ -83,6 +83,10 @@ namespace KBpPeCapBD.Tests
 
             Assert.Equal(0, Ingresar("ana", out datos, out error));
             Assert.Equal(new object[] { "ana" }, datos);
+
+            //Una falla de comunicación no se toma como ingreso exitoso
+            ReiniciarServidor();
+            Assert.Equal(1, Ingresar("ana", out datos, out error));
         }
 
         [Fact]
