@@ -1,5 +1,5 @@
 // Stand-in: ocupa el lugar del servidor de aplicaciones de Kactus, que no se puede obtener aquí.
-// Sirve el contrato IKBpPeCapWCF de la librería en net.tcp://localhost:PUERTO/KBpPeCapWCF, sin seguridad
+// Sirve el contrato IKBpPeCapWCF de la librería en net.tcp://localhost:PUERTO/KBpPeCapWCF, con seguridad de transporte como el cliente
 // y con una instancia por sesión. Uso: mono KBpPeCapWCF.exe [PUERTO] (8523 por omisión).
 using System;
 using System.Collections.Concurrent;
@@ -21,7 +21,7 @@ namespace KBpPeCapWCF
         public static ServiceHost Abrir(int puerto)
         {
             ServiceHost host = new ServiceHost(typeof(KBpPeCapWCF));
-            host.AddServiceEndpoint(typeof(IWcfService), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KBpPeCapWCF");
+            host.AddServiceEndpoint(typeof(IWcfService), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/KBpPeCapWCF");
             host.Open();
             return host;
         }

@@ -12,8 +12,8 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string valueA, string valueB)
         {
-            //El contrato exige sesiones: NetTcpBinding sin seguridad
-            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            //El contrato exige sesiones: NetTcpBinding con seguridad de transporte (cifrada y firmada, credenciales de Windows)
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.Transport);
             EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
             Channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }
