@@ -217,7 +217,7 @@ namespace KBpPeCapBD.Tests
         public void Dispose_cierra_el_canal()
         {
             cliente.BuscarFechaServidor();
-            IClientChannel canal = (IClientChannel)typeof(KBpPeCap).GetField("com", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cliente);
+            IClientChannel canal = (IClientChannel)typeof(KBpPeCap).GetField("canal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cliente);
             Assert.Equal(CommunicationState.Opened, canal.State);
             cliente.Dispose();
             Assert.Equal(CommunicationState.Closed, canal.State);

@@ -15,7 +15,7 @@ namespace KBpPeCapBD
     {
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
-        IWcfService com;
+        IWcfService canal;
         object g_data_in;
         object g_data_out;
         string g_Txterror;
@@ -43,7 +43,7 @@ namespace KBpPeCapBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            com = new ServiceWrapper<IWcfService>(valueA, valueB).Channel;
+            canal = new ServiceWrapper<IWcfService>(valueA, valueB).Channel;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -54,7 +54,7 @@ namespace KBpPeCapBD
             try
             {
                 //Ejecutar el metodo del AppServer
-                result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                result = canal.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
                 //Retornar
                 if (result == null) return DBNull.Value;
@@ -68,7 +68,7 @@ namespace KBpPeCapBD
             catch (CommunicationException ce)
             {
                 InicializaServer();
-                result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                result = canal.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
                 //Retornar
                 if (result == null) return DBNull.Value;
@@ -77,7 +77,7 @@ namespace KBpPeCapBD
             catch (TimeoutException te)
             {
                 InicializaServer();
-                result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                result = canal.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
                 //Retornar
                 if (result == null) return DBNull.Value;
@@ -108,7 +108,7 @@ namespace KBpPeCapBD
             object result;
             try
             {
-                result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref strParams, ref OwnerData);
+                result = canal.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref strParams, ref OwnerData);
                 Params = "";
                 return result;
             }
@@ -119,14 +119,14 @@ namespace KBpPeCapBD
             catch (CommunicationException ce)
             {
                 InicializaServer();
-                result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref strParams, ref OwnerData);
+                result = canal.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref strParams, ref OwnerData);
                 Params = "";
                 return result;
             }
             catch (TimeoutException te)
             {
                 InicializaServer();
-                result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref strParams, ref OwnerData);
+                result = canal.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref strParams, ref OwnerData);
                 Params = "";
                 return result;
             }
@@ -149,7 +149,7 @@ namespace KBpPeCapBD
 
             try
             {
-                return com.AS_DataRequest(ProviderName, par);
+                return canal.AS_DataRequest(ProviderName, par);
             }
             catch (FaultException exptFlt)
             {
@@ -158,7 +158,7 @@ namespace KBpPeCapBD
             catch (CommunicationException ce)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, par);
+                return canal.AS_DataRequest(ProviderName, par);
             }
             catch (TimeoutException te)
             {
@@ -172,7 +172,7 @@ namespace KBpPeCapBD
 
         public object AS_GetProviderNames()
         {
-            try { return com.AS_GetProviderNames(); }
+            try { return canal.AS_GetProviderNames(); }
             catch (FaultException exptFlt)
             {
                 throw new COMException(exptFlt.Message);
@@ -180,7 +180,7 @@ namespace KBpPeCapBD
             catch (CommunicationException ce)
             {
                 InicializaServer();
-                return com.AS_GetProviderNames();
+                return canal.AS_GetProviderNames();
             }
             catch (TimeoutException te)
             {
@@ -195,7 +195,7 @@ namespace KBpPeCapBD
 
         public object AS_GetParams(string ProviderName, ref object OwnerData)
         {
-            try { return com.AS_GetParams(ProviderName, ref OwnerData); }
+            try { return canal.AS_GetParams(ProviderName, ref OwnerData); }
             catch (FaultException exptFlt)
             {
                 throw new COMException(exptFlt.Message);
@@ -203,7 +203,7 @@ namespace KBpPeCapBD
             catch (CommunicationException ce)
             {
                 InicializaServer();
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return canal.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException te)
             {
@@ -218,7 +218,7 @@ namespace KBpPeCapBD
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
         {
 
-            try { return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData); }
+            try { return canal.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData); }
             catch (FaultException exptFlt)
             {
                 throw new COMException(exptFlt.Message);
@@ -226,7 +226,7 @@ namespace KBpPeCapBD
             catch (CommunicationException ce)
             {
                 InicializaServer();
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return canal.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException te)
             {
@@ -242,7 +242,7 @@ namespace KBpPeCapBD
 
         public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
         {
-            try { com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData); }
+            try { canal.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData); }
             catch (FaultException exptFlt)
             {
                 throw new COMException(exptFlt.Message);
@@ -271,7 +271,7 @@ namespace KBpPeCapBD
 
                 //Llama el respectivo método
                 object[] data_out;
-                int regreso = com.ProgramLogin(data_in, out data_out, out p_txtError);
+                int regreso = canal.ProgramLogin(data_in, out data_out, out p_txtError);
 
                 //Asigna los parámetros de salida
                 p_data_out = data_out;
@@ -317,7 +317,7 @@ namespace KBpPeCapBD
             {
 
                 object[] ActualOut;
-                int regreso = com.Generic(actual, out ActualOut);
+                int regreso = canal.Generic(actual, out ActualOut);
                 pDataOUT = ActualOut;
                 return regreso;
             }
@@ -343,7 +343,7 @@ namespace KBpPeCapBD
         {
             try
             {
-                DateTime fecha = com.BuscarFechaServidor();
+                DateTime fecha = canal.BuscarFechaServidor();
                 return fecha;
             }
             catch (FaultException exptFlt)
@@ -368,7 +368,7 @@ namespace KBpPeCapBD
         {
             try
             {
-                com.ActualizarSalidas(pStCodProg);
+                canal.ActualizarSalidas(pStCodProg);
             }
             catch (FaultException exptFlt)
             {
@@ -395,7 +395,7 @@ namespace KBpPeCapBD
                 object[] p_arrPrograma = (object[])pArrPrograma;
 
                 object[] ActualOut;
-                com.BuscarPathProgramaArreglo(p_arrPrograma, pStParams, pStTipUsua, pStCodUsua, out ActualOut);
+                canal.BuscarPathProgramaArreglo(p_arrPrograma, pStParams, pStTipUsua, pStCodUsua, out ActualOut);
                 pDataOUT = ActualOut;
             }
             catch (FaultException exptFlt)
@@ -422,7 +422,7 @@ namespace KBpPeCapBD
             {
                 object[] p_arrInputs = (object[])pDataIN;
 
-                int ActualOut = com.GenerarRMT(p_arrInputs);
+                int ActualOut = canal.GenerarRMT(p_arrInputs);
                 return ActualOut;
             }
             catch (FaultException exptFlt)
@@ -446,17 +446,17 @@ namespace KBpPeCapBD
         #region Dispose stuff
         public void Dispose()
         {
-            if (com == null)
+            if (canal == null)
             {
                 return;
             }
-            else if (((IClientChannel)com).State == System.ServiceModel.CommunicationState.Faulted)
+            else if (((IClientChannel)canal).State == System.ServiceModel.CommunicationState.Faulted)
             {
-                ((IClientChannel)com).Abort();
+                ((IClientChannel)canal).Abort();
             }
             else
             {
-                ((IClientChannel)com).Close();
+                ((IClientChannel)canal).Close();
             }
         }
 
@@ -471,7 +471,7 @@ namespace KBpPeCapBD
             {
                 object[] actual = (object[])pDataIN;
 
-                com.AsignaEmpresa(actual);
+                canal.AsignaEmpresa(actual);
             }
             catch (FaultException exptFlt)
             {
@@ -497,7 +497,7 @@ namespace KBpPeCapBD
             {
                 object[] actual = (object[])pDataIN;
                 object[] ActualOut;
-                int regreso = com.EjecutarSQL(actual, out ActualOut, out pStError);
+                int regreso = canal.EjecutarSQL(actual, out ActualOut, out pStError);
                 pDataOUT = ActualOut;
                 return regreso;
             }
@@ -510,7 +510,7 @@ namespace KBpPeCapBD
                 InicializaServer();
                 object[] actual = (object[])pDataIN;
                 object[] ActualOut;
-                int regreso = com.EjecutarSQL(actual, out ActualOut, out pStError);
+                int regreso = canal.EjecutarSQL(actual, out ActualOut, out pStError);
                 pDataOUT = ActualOut;
                 return regreso;
             }
@@ -519,7 +519,7 @@ namespace KBpPeCapBD
                 InicializaServer();
                 object[] actual = (object[])pDataIN;
                 object[] ActualOut;
-                int regreso = com.EjecutarSQL(actual, out ActualOut, out pStError);
+                int regreso = canal.EjecutarSQL(actual, out ActualOut, out pStError);
                 pDataOUT = ActualOut;
                 return regreso;
             }
