@@ -13,7 +13,7 @@ namespace KBpPeCapBD
     [ProgId("KBpPeCapBD.KBpPeCap")]
     public class KBpPeCap : IKBpPeCap, Midas.IAppServer, IDisposable
     {
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         IWcfService canal;
         object g_data_in;
@@ -162,7 +162,7 @@ namespace KBpPeCapBD
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + Message);
+                throw new COMException(te.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -184,7 +184,7 @@ namespace KBpPeCapBD
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + Message);
+                throw new COMException(te.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -207,7 +207,7 @@ namespace KBpPeCapBD
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + Message);
+                throw new COMException(te.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -230,7 +230,7 @@ namespace KBpPeCapBD
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + Message);
+                throw new COMException(te.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -253,7 +253,7 @@ namespace KBpPeCapBD
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + Message);
+                throw new COMException(te.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -327,11 +327,11 @@ namespace KBpPeCapBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + Message);
+                throw new COMException(ce.GetType().FullName + MensajeInactividad);
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + Message);
+                throw new COMException(te.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -352,11 +352,11 @@ namespace KBpPeCapBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + "  " + Message);
+                throw new COMException(te.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -376,11 +376,11 @@ namespace KBpPeCapBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + "  " + Message);
+                throw new COMException(te.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -404,11 +404,11 @@ namespace KBpPeCapBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + "  " + Message);
+                throw new COMException(te.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -431,11 +431,11 @@ namespace KBpPeCapBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + "  " + Message);
+                throw new COMException(te.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -479,11 +479,11 @@ namespace KBpPeCapBD
             }
             catch (CommunicationException ce)
             {
-                throw new COMException(ce.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException te)
             {
-                throw new COMException(te.GetType().FullName + "  " + Message);
+                throw new COMException(te.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
