@@ -343,8 +343,7 @@ namespace KBpPeCapBD
         {
             try
             {
-                DateTime fecha = canal.BuscarFechaServidor();
-                return fecha;
+                return canal.BuscarFechaServidor();
             }
             catch (FaultException exptFlt)
             {
@@ -422,8 +421,7 @@ namespace KBpPeCapBD
             {
                 object[] p_arrInputs = (object[])pDataIN;
 
-                int ActualOut = canal.GenerarRMT(p_arrInputs);
-                return ActualOut;
+                return canal.GenerarRMT(p_arrInputs);
             }
             catch (FaultException exptFlt)
             {
